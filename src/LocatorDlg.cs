@@ -23,7 +23,6 @@ namespace PlaceClient
 		private int posx, posy;
         public PlaceDlg caller;
         private QryDlg caller1;
-		private Tree tree;
 		private static LonLatPt curPt;
 		private static LonLatPt myPt;
 		private static UtmPt utmpt;
@@ -107,6 +106,24 @@ namespace PlaceClient
 		private ArrayList Rows;
 		private DOUBLECONSTS[] dc;
 		private int flag;
+		public LocatorDlg(PlaceDlg p)
+		{
+			InitializeComponent();
+			// The designed layout is kept: the tiles are drawn at fixed pixels.
+			AutoScale = false;
+			caller = p;
+			path = System.Windows.Forms.Application.ExecutablePath;
+			ts = new TerraService();
+			bArray = new Color[10];
+			ucArray = new ArrayList();
+			Bld = new ArrayList();
+			chkBxs = new ArrayList();
+			flagObject = new ArrayList();
+			x0 = 32;
+			y0 = 40;
+			xm = 232;
+			ym = 240;
+		}
 		public void setCaller(System.Windows.Forms.Form p)
 		{
 			if(p is QryDlg)
@@ -236,7 +253,7 @@ namespace PlaceClient
 			// 
 			// toolTip1
 			// 
-			this.toolTip1.AutoPopDelay = 0;
+			this.toolTip1.AutoPopDelay = 5000;
 			this.toolTip1.InitialDelay = 200;
 			this.toolTip1.ReshowDelay = 100;
 			this.toolTip1.ShowAlways = true;
@@ -374,6 +391,7 @@ namespace PlaceClient
             this.Controls.Add(this.btnZout);
             this.Controls.Add(this.btnZin);
 			this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
+			this.KeyPreview = true;
 			this.MaximizeBox = false;
 			this.Menu = this.mainMenu1;
             this.Name = "LocatorDlg";
@@ -394,7 +412,7 @@ namespace PlaceClient
 			{
 				// path must already be set before Load runs; its last path segment is dropped
 				// here.
-				path  = path.Substring(0,path.LastIndexOf("\\"));   
+				path  = path.Substring(0,path.LastIndexOf(Path.DirectorySeparatorChar));
 				if (zoomlevel == 10 && mode == 0)
 				{
 					btnZin.Enabled = false;
@@ -439,7 +457,7 @@ namespace PlaceClient
 				}
 				else
 				{
-					string INDY = path+"\\images\\Scale4m-16-Photo-";
+					string INDY = Path.Combine(Path.Combine(path, "images"), "Scale4m-16-Photo-");
 					Rows = new ArrayList(3);
 					cols.col = new ArrayList(3);
 					cols.col.Add(INDY+"632-5595.bmp");
@@ -970,11 +988,10 @@ namespace PlaceClient
 			try
 			{
 				int index, locX,locY, lineX, lineY;
-				for (index = 0 ; index < ucArray.Count ; index ++)
-				{	
-					Controls.Remove((UserControl)ucArray[index]);
-				}
-				ucArray.Clear();
+				// The old markers are removed only after the new ones stand: removing them first
+				// uncovers the form, which paints again without end.
+				ArrayList oldMarkers = ucArray;
+				ucArray = new ArrayList();
 				for (index = 0; index < points.Length; index++)
 				{
 					// The colour changes every 10 entries and the sequence wraps after 10 colours.
@@ -1020,6 +1037,10 @@ namespace PlaceClient
 							
 						}
 					}
+				}
+				foreach (UserControl oldMarker in oldMarkers)
+				{
+					Controls.Remove(oldMarker);
 				}
 				if (!usersDisp)
 				{
@@ -1547,8 +1568,8 @@ namespace PlaceClient
 						myPos = uc;
 						ucArray.RemoveAt(0);
 						string path = System.Windows.Forms.Application.ExecutablePath;
-						path = path.Substring(0,path.LastIndexOf("\\"));
-						FileStream fs = new FileStream(path+"\\b.txt", FileMode.Open, FileAccess.Read);
+						path = path.Substring(0,path.LastIndexOf(Path.DirectorySeparatorChar));
+						FileStream fs = new FileStream(Path.Combine(path, "b.txt"), FileMode.Open, FileAccess.Read);
 						StreamReader sr = new StreamReader(fs);
 						string read;
 						read = sr.ReadLine();

@@ -1,0 +1,134 @@
+namespace PlaceClient
+{
+	using System;
+	using System.Drawing;
+	using System.Collections;
+	using System.ComponentModel;
+	using System.Windows.Forms;
+	using PlaceClient.localhost;
+
+	/// <summary>
+	/// The main window: its menu opens the maps and the dialogs, and its status bar shows how far
+	/// the tiles of a map have loaded.
+	/// </summary>
+	public class PlaceDlg : System.Windows.Forms.Form
+	{
+		public enum MODE
+		{
+			ONLINE,
+			OFFLINE
+		}
+		public MODE mode = MODE.ONLINE;
+		public ProgressStatusBar PSB;
+		public ProgressPanel pan;
+		public ArrayList locators;
+		private System.Windows.Forms.StatusBarPanel statusBarPanel1;
+		private System.Windows.Forms.MainMenu mainMenu1;
+		private System.Windows.Forms.MenuItem menuMap;
+		private System.Windows.Forms.MenuItem menuPosition;
+		private System.ComponentModel.Container components = null;
+
+		public PlaceDlg()
+		{
+			InitializeComponent();
+			locators = new ArrayList();
+		}
+		protected override void Dispose( bool disposing )
+		{
+			if( disposing )
+			{
+				if (components != null) 
+				{
+					components.Dispose();
+				}
+			}
+			base.Dispose( disposing );
+		}
+		private void InitializeComponent()
+		{
+			this.PSB = new PlaceClient.ProgressStatusBar();
+			this.statusBarPanel1 = new System.Windows.Forms.StatusBarPanel();
+			this.pan = new PlaceClient.ProgressPanel();
+			this.mainMenu1 = new System.Windows.Forms.MainMenu();
+			this.menuMap = new System.Windows.Forms.MenuItem();
+			this.menuPosition = new System.Windows.Forms.MenuItem();
+			((System.ComponentModel.ISupportInitialize)(this.statusBarPanel1)).BeginInit();
+			((System.ComponentModel.ISupportInitialize)(this.pan)).BeginInit();
+			this.SuspendLayout();
+			// 
+			// PSB
+			// 
+			this.PSB.Location = new System.Drawing.Point(0, 251);
+			this.PSB.Name = "PSB";
+			this.PSB.Panels.AddRange(new System.Windows.Forms.StatusBarPanel[] {
+																				  this.statusBarPanel1,
+																				  this.pan});
+			this.PSB.Size = new System.Drawing.Size(480, 22);
+			this.PSB.TabIndex = 0;
+			// 
+			// statusBarPanel1
+			// 
+			this.statusBarPanel1.AutoSize = System.Windows.Forms.StatusBarPanelAutoSize.Contents;
+			this.statusBarPanel1.Text = "Ready";
+			// 
+			// pan
+			// 
+			this.pan.AutoSize = System.Windows.Forms.StatusBarPanelAutoSize.Spring;
+			// 
+			// mainMenu1
+			// 
+			this.mainMenu1.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
+																					   this.menuMap});
+			// 
+			// menuMap
+			// 
+			this.menuMap.Index = 0;
+			this.menuMap.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
+																					this.menuPosition});
+			this.menuMap.Text = "&Map";
+			// 
+			// menuPosition
+			// 
+			this.menuPosition.Index = 0;
+			this.menuPosition.Text = "My &Position";
+			this.menuPosition.Click += new System.EventHandler(this.menuPosition_Click);
+			// 
+			// PlaceDlg
+			// 
+			this.AutoScaleBaseSize = new System.Drawing.Size(5, 13);
+			this.ClientSize = new System.Drawing.Size(480, 273);
+			this.Controls.Add(this.PSB);
+			this.Menu = this.mainMenu1;
+			this.Name = "PlaceDlg";
+			this.Text = "PlaceClient";
+			((System.ComponentModel.ISupportInitialize)(this.statusBarPanel1)).EndInit();
+			((System.ComponentModel.ISupportInitialize)(this.pan)).EndInit();
+			this.ResumeLayout(false);
+
+		}
+
+		[STAThread]
+		static void Main() 
+		{
+			Application.Run(new PlaceDlg());
+		}
+
+		/// <summary>
+		/// Opens a map of every user's locations from the Place server, centred on the first.
+		/// </summary>
+		public LocatorDlg openMap()
+		{
+			LocatorDlg map = new LocatorDlg(this);
+			map.dots = new action().allLocations();
+			map.setCoords(map.dots[0].latitude, map.dots[0].NSDir[0], map.dots[0].longitude, map.dots[0].EWDir[0]);
+			locators.Add(map);
+			map.Show();
+			return map;
+		}
+
+		private void menuPosition_Click(object sender, System.EventArgs e)
+		{
+			openMap();
+		}
+	}
+}
