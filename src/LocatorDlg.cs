@@ -429,8 +429,9 @@ namespace PlaceClient
 				{
 					btnZout.Enabled = false;
 				}
-				// The trackbar range is 0..6, so zoomlevel is only valid from 10 to 16 here. A
-				// mode-1 level above 16 would go past the trackbar's Maximum.
+				// The trackbar follows the theme's zoom range: 10..16 for Photo, 11..19 for Topo.
+				trackBar1.Maximum = (mode == 1) ? 9 : 6;
+				trackBar1.Minimum = (mode == 1) ? 1 : 0;
 				trackBar1.Value = zoomlevel - 10;
 				currentZoom = zoomlevel;
 				if (dots.Length > 3)
@@ -499,9 +500,9 @@ namespace PlaceClient
 					dc[2].SWLat = 40.42020797729492;
 
 					dc[3].NELon = -86.91510772705078;
-					dc[3].NWLat = 40.43461608886719;
+					dc[3].NWLat = 40.42741394042969;
 					dc[3].NWLon = -86.92454528808594;
-					dc[3].SWLat = 40.42741012573242;
+					dc[3].SWLat = 40.42020797729492;
 					getJpegOffline();
 				}
 				timer2.Enabled = false;
@@ -568,6 +569,7 @@ namespace PlaceClient
 			}
 			timer2.Enabled = false;
 			drawPts();
+			this.Refresh();
 		}
 		private void btnN_Click(object sender, System.EventArgs e)
 		{
@@ -699,6 +701,14 @@ namespace PlaceClient
 				btnZin.Enabled = true;
 			}
 			zInOut = true;
+			if (caller.mode == PlaceDlg.MODE.ONLINE)
+			{
+				getJpegOnline();
+			}
+			else
+			{
+				getJpegOffline();
+			}
 			zInOut = false;
 			timer1.Enabled = false;
 			timer2.Enabled = false;
@@ -732,9 +742,15 @@ namespace PlaceClient
 			{
 				btnZout.Enabled = true;
 			}
-			// Tiles are reloaded here without checking whether the dialog is online or offline.
 			zInOut = true;
-			getJpegOnline();
+			if (caller.mode == PlaceDlg.MODE.ONLINE)
+			{
+				getJpegOnline();
+			}
+			else
+			{
+				getJpegOffline();
+			}
 			zInOut = false;
 			timer1.Enabled = false;
 			timer2.Enabled = false;
@@ -1732,11 +1748,11 @@ namespace PlaceClient
 			}
 			btnZin.Enabled = true;
 			btnZout.Enabled = true;
-			if (trackBar1.Value == 0)
+			if (trackBar1.Value == trackBar1.Minimum)
 			{
 				btnZin.Enabled = false;
 			}
-			else if (trackBar1.Value == 6)
+			else if (trackBar1.Value == trackBar1.Maximum)
 			{
 				btnZout.Enabled = false;
 			}

@@ -26,6 +26,10 @@ namespace PlaceClient
 		private System.Windows.Forms.MainMenu mainMenu1;
 		private System.Windows.Forms.MenuItem menuMap;
 		private System.Windows.Forms.MenuItem menuPosition;
+		private System.Windows.Forms.MenuItem menuRefresh;
+		private System.Windows.Forms.MenuItem menuSeparator;
+		private System.Windows.Forms.MenuItem menuTopo;
+		private System.Windows.Forms.MenuItem menuOffline;
 		private System.ComponentModel.Container components = null;
 
 		public PlaceDlg()
@@ -52,6 +56,10 @@ namespace PlaceClient
 			this.mainMenu1 = new System.Windows.Forms.MainMenu();
 			this.menuMap = new System.Windows.Forms.MenuItem();
 			this.menuPosition = new System.Windows.Forms.MenuItem();
+			this.menuRefresh = new System.Windows.Forms.MenuItem();
+			this.menuSeparator = new System.Windows.Forms.MenuItem();
+			this.menuTopo = new System.Windows.Forms.MenuItem();
+			this.menuOffline = new System.Windows.Forms.MenuItem();
 			((System.ComponentModel.ISupportInitialize)(this.statusBarPanel1)).BeginInit();
 			((System.ComponentModel.ISupportInitialize)(this.pan)).BeginInit();
 			this.SuspendLayout();
@@ -84,7 +92,11 @@ namespace PlaceClient
 			// 
 			this.menuMap.Index = 0;
 			this.menuMap.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
-																					this.menuPosition});
+																					this.menuPosition,
+																					this.menuRefresh,
+																					this.menuSeparator,
+																					this.menuTopo,
+																					this.menuOffline});
 			this.menuMap.Text = "&Map";
 			// 
 			// menuPosition
@@ -92,6 +104,29 @@ namespace PlaceClient
 			this.menuPosition.Index = 0;
 			this.menuPosition.Text = "My &Position";
 			this.menuPosition.Click += new System.EventHandler(this.menuPosition_Click);
+			// 
+			// menuRefresh
+			// 
+			this.menuRefresh.Index = 1;
+			this.menuRefresh.Text = "&Refresh";
+			this.menuRefresh.Click += new System.EventHandler(this.menuRefresh_Click);
+			// 
+			// menuSeparator
+			// 
+			this.menuSeparator.Index = 2;
+			this.menuSeparator.Text = "-";
+			// 
+			// menuTopo
+			// 
+			this.menuTopo.Index = 3;
+			this.menuTopo.Text = "&Topo";
+			this.menuTopo.Click += new System.EventHandler(this.menuTopo_Click);
+			// 
+			// menuOffline
+			// 
+			this.menuOffline.Index = 4;
+			this.menuOffline.Text = "O&ffline";
+			this.menuOffline.Click += new System.EventHandler(this.menuOffline_Click);
 			// 
 			// PlaceDlg
 			// 
@@ -129,6 +164,33 @@ namespace PlaceClient
 		private void menuPosition_Click(object sender, System.EventArgs e)
 		{
 			openMap();
+		}
+
+		/// <summary>
+		/// Gives each open map the Place server's current locations and redraws them.
+		/// </summary>
+		private void menuRefresh_Click(object sender, System.EventArgs e)
+		{
+			foreach (LocatorDlg map in locators)
+			{
+				map.dots = new action().allLocations();
+				map.LocatorDlg_Reload();
+			}
+		}
+
+		private void menuTopo_Click(object sender, System.EventArgs e)
+		{
+			menuTopo.Checked = !menuTopo.Checked;
+			LocatorDlg.setMode(menuTopo.Checked ? 1 : 0);
+		}
+
+		/// <summary>
+		/// Offline maps show the bitmaps in images/ next to the program instead of TerraService's tiles.
+		/// </summary>
+		private void menuOffline_Click(object sender, System.EventArgs e)
+		{
+			menuOffline.Checked = !menuOffline.Checked;
+			mode = menuOffline.Checked ? MODE.OFFLINE : MODE.ONLINE;
 		}
 	}
 }

@@ -110,6 +110,24 @@ public static class Child
 		return markers;
 	}
 
+	/// <summary>Calls a non-public method, such as a handler or OnScroll, as the control would.</summary>
+	public static void Call(object o, string name, params object[] args)
+	{
+		o.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(o, args);
+		Pump();
+	}
+
+	public static Button Button(Form map, string name)
+	{
+		return (Button)map.Controls[name];
+	}
+
+	public static void Press(Form map, string name)
+	{
+		Button(map, name).PerformClick();
+		Pump();
+	}
+
 	public static T Field<T>(object o, string name)
 	{
 		return (T)o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).GetValue(o);
