@@ -275,6 +275,7 @@ namespace PlaceClient
 			// timer2
 			// 
 			this.timer2.Interval = 1000;
+			this.timer2.Tick += new System.EventHandler(this.timer2_Tick);
 			// 
 			// mainMenu1
 			// 
@@ -1663,6 +1664,7 @@ namespace PlaceClient
 			{
 				menuItem6.Checked = true;
 				timer2.Interval = 1000;
+				timer2.Enabled = true;
 				menuItem7.Checked = false;
 			}
 			else
