@@ -1419,6 +1419,8 @@ namespace PlaceClient
 		protected override void OnMouseUp(MouseEventArgs e)
 		{
 			mousedown = false;
+			xend = e.X;
+			yend = e.Y;
 		}
 		private void textBox1_TextChanged(object sender, System.EventArgs e)
 		{

@@ -30,6 +30,9 @@ namespace PlaceClient
 		private System.Windows.Forms.MenuItem menuSeparator;
 		private System.Windows.Forms.MenuItem menuTopo;
 		private System.Windows.Forms.MenuItem menuOffline;
+		private System.Windows.Forms.MenuItem menuSearch;
+		private System.Windows.Forms.MenuItem menuQuery;
+		private System.Windows.Forms.MenuItem menuSelectBuildings;
 		private System.ComponentModel.Container components = null;
 
 		public PlaceDlg()
@@ -60,19 +63,23 @@ namespace PlaceClient
 			this.menuSeparator = new System.Windows.Forms.MenuItem();
 			this.menuTopo = new System.Windows.Forms.MenuItem();
 			this.menuOffline = new System.Windows.Forms.MenuItem();
+			this.menuSearch = new System.Windows.Forms.MenuItem();
+			this.menuQuery = new System.Windows.Forms.MenuItem();
+			this.menuSelectBuildings = new System.Windows.Forms.MenuItem();
 			((System.ComponentModel.ISupportInitialize)(this.statusBarPanel1)).BeginInit();
 			((System.ComponentModel.ISupportInitialize)(this.pan)).BeginInit();
 			this.SuspendLayout();
 			// 
 			// PSB
 			// 
-			this.PSB.Location = new System.Drawing.Point(0, 251);
+			this.PSB.Location = new System.Drawing.Point(0, 237);
 			this.PSB.Name = "PSB";
 			this.PSB.Panels.AddRange(new System.Windows.Forms.StatusBarPanel[] {
 																				  this.statusBarPanel1,
 																				  this.pan});
-			this.PSB.Size = new System.Drawing.Size(480, 22);
+			this.PSB.Size = new System.Drawing.Size(480, 36);
 			this.PSB.TabIndex = 0;
+			this.PSB.DrawItem += new System.Windows.Forms.StatusBarDrawItemEventHandler(this.PSB_DrawItem);
 			// 
 			// statusBarPanel1
 			// 
@@ -86,7 +93,8 @@ namespace PlaceClient
 			// mainMenu1
 			// 
 			this.mainMenu1.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
-																					   this.menuMap});
+																					   this.menuMap,
+																					   this.menuSearch});
 			// 
 			// menuMap
 			// 
@@ -128,6 +136,26 @@ namespace PlaceClient
 			this.menuOffline.Text = "O&ffline";
 			this.menuOffline.Click += new System.EventHandler(this.menuOffline_Click);
 			// 
+			// menuSearch
+			// 
+			this.menuSearch.Index = 1;
+			this.menuSearch.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
+																					   this.menuQuery,
+																					   this.menuSelectBuildings});
+			this.menuSearch.Text = "&Search";
+			// 
+			// menuQuery
+			// 
+			this.menuQuery.Index = 0;
+			this.menuQuery.Text = "&Query...";
+			this.menuQuery.Click += new System.EventHandler(this.menuQuery_Click);
+			// 
+			// menuSelectBuildings
+			// 
+			this.menuSelectBuildings.Index = 1;
+			this.menuSelectBuildings.Text = "Select &Buildings...";
+			this.menuSelectBuildings.Click += new System.EventHandler(this.menuSelectBuildings_Click);
+			// 
 			// PlaceDlg
 			// 
 			this.AutoScaleBaseSize = new System.Drawing.Size(5, 13);
@@ -161,6 +189,15 @@ namespace PlaceClient
 			return map;
 		}
 
+		/// <summary>
+		/// Panel 1 stays owner-drawn once a map has loaded its tiles; while it shows no progress,
+		/// its text is drawn here.
+		/// </summary>
+		private void PSB_DrawItem(object sender, System.Windows.Forms.StatusBarDrawItemEventArgs e)
+		{
+			e.Graphics.DrawString(e.Panel.Text, PSB.Font, SystemBrushes.ControlText, e.Bounds);
+		}
+
 		private void menuPosition_Click(object sender, System.EventArgs e)
 		{
 			openMap();
@@ -191,6 +228,16 @@ namespace PlaceClient
 		{
 			menuOffline.Checked = !menuOffline.Checked;
 			mode = menuOffline.Checked ? MODE.OFFLINE : MODE.ONLINE;
+		}
+
+		private void menuQuery_Click(object sender, System.EventArgs e)
+		{
+			new QryDlg(this).Show();
+		}
+
+		private void menuSelectBuildings_Click(object sender, System.EventArgs e)
+		{
+			new SelectBuildings(this).Show();
 		}
 	}
 }

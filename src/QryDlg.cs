@@ -19,6 +19,9 @@ namespace PlaceClient
 		public System.Windows.Forms.TextBox LatDirBox1;
 		public System.Windows.Forms.TextBox LonBox1;
 		public System.Windows.Forms.TextBox LonDirBox1;
+		private System.Windows.Forms.Label label1;
+		private System.Windows.Forms.Label label2;
+		private System.Windows.Forms.Button btnMap;
 		private PlaceDlg caller;
 
 		public QryDlg(PlaceDlg p)
@@ -36,7 +39,26 @@ namespace PlaceClient
 			this.LatDirBox1 = new System.Windows.Forms.TextBox();
 			this.LonBox1 = new System.Windows.Forms.TextBox();
 			this.LonDirBox1 = new System.Windows.Forms.TextBox();
+			this.label1 = new System.Windows.Forms.Label();
+			this.label2 = new System.Windows.Forms.Label();
+			this.btnMap = new System.Windows.Forms.Button();
 			this.SuspendLayout();
+			// 
+			// label1
+			// 
+			this.label1.Location = new System.Drawing.Point(8, 19);
+			this.label1.Name = "label1";
+			this.label1.Size = new System.Drawing.Size(80, 16);
+			this.label1.TabIndex = 0;
+			this.label1.Text = "First corner";
+			// 
+			// label2
+			// 
+			this.label2.Location = new System.Drawing.Point(8, 51);
+			this.label2.Name = "label2";
+			this.label2.Size = new System.Drawing.Size(80, 16);
+			this.label2.TabIndex = 5;
+			this.label2.Text = "Second corner";
 			// 
 			// LatBox
 			// 
@@ -94,10 +116,22 @@ namespace PlaceClient
 			this.LonDirBox1.Size = new System.Drawing.Size(24, 20);
 			this.LonDirBox1.TabIndex = 9;
 			// 
+			// btnMap
+			// 
+			this.btnMap.Location = new System.Drawing.Point(88, 84);
+			this.btnMap.Name = "btnMap";
+			this.btnMap.Size = new System.Drawing.Size(75, 23);
+			this.btnMap.TabIndex = 10;
+			this.btnMap.Text = "Map...";
+			this.btnMap.Click += new System.EventHandler(this.btnMap_Click);
+			// 
 			// QryDlg
 			// 
 			this.AutoScaleBaseSize = new System.Drawing.Size(5, 13);
 			this.ClientSize = new System.Drawing.Size(400, 120);
+			this.Controls.Add(this.btnMap);
+			this.Controls.Add(this.label2);
+			this.Controls.Add(this.label1);
 			this.Controls.Add(this.LonDirBox1);
 			this.Controls.Add(this.LonBox1);
 			this.Controls.Add(this.LatDirBox1);
@@ -112,6 +146,17 @@ namespace PlaceClient
 			this.Text = "Query";
 			this.ResumeLayout(false);
 
+		}
+
+		/// <summary>
+		/// Opens the map to pick the two corners: press on one, release on the other, then Ok.
+		/// </summary>
+		private void btnMap_Click(object sender, System.EventArgs e)
+		{
+			LocatorDlg map = caller.openMap();
+			map.setCaller(this);
+			map.accept.Visible = true;
+			map.reject.Visible = true;
 		}
 	}
 }

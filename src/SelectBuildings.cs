@@ -12,6 +12,7 @@ namespace PlaceClient
 	{
 		public double slat, slon, elat, elon;
 		public char slatd, elatd, slond, elond;
+		private System.Windows.Forms.Button btnMap;
 		private PlaceDlg caller;
 
 		public SelectBuildings(PlaceDlg p)
@@ -21,18 +22,40 @@ namespace PlaceClient
 		}
 		private void InitializeComponent()
 		{
+			this.btnMap = new System.Windows.Forms.Button();
 			this.SuspendLayout();
+			// 
+			// btnMap
+			// 
+			this.btnMap.Location = new System.Drawing.Point(80, 20);
+			this.btnMap.Name = "btnMap";
+			this.btnMap.Size = new System.Drawing.Size(75, 23);
+			this.btnMap.TabIndex = 0;
+			this.btnMap.Text = "Map...";
+			this.btnMap.Click += new System.EventHandler(this.btnMap_Click);
 			// 
 			// SelectBuildings
 			// 
 			this.AutoScaleBaseSize = new System.Drawing.Size(5, 13);
 			this.ClientSize = new System.Drawing.Size(240, 64);
+			this.Controls.Add(this.btnMap);
 			this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
 			this.MaximizeBox = false;
 			this.Name = "SelectBuildings";
 			this.Text = "Select Buildings";
 			this.ResumeLayout(false);
 
+		}
+
+		/// <summary>
+		/// Opens the map to pick the building's corners: press on one, release on the other, then Ok.
+		/// </summary>
+		private void btnMap_Click(object sender, System.EventArgs e)
+		{
+			LocatorDlg map = caller.openMap();
+			map.setCaller(this);
+			map.accept.Visible = true;
+			map.reject.Visible = true;
 		}
 	}
 }
