@@ -24,7 +24,7 @@ public static class Child
 		if (!child.WaitForExit(60000))
 		{
 			child.Kill();
-			Assert.True(false, "the job did not end within a minute");
+			Assert.Fail("the job did not end within a minute");
 		}
 		Assert.True(child.ExitCode == 0, child.StandardOutput.ReadToEnd());
 	}
