@@ -190,6 +190,18 @@ namespace PlaceClient
 		}
 
 		/// <summary>
+		/// Opens the map for a QryDlg or a SelectBuildings to pick an area: press on one corner,
+		/// release on the other, then Ok.
+		/// </summary>
+		public void pickOnMap(Form picker)
+		{
+			LocatorDlg map = openMap();
+			map.setCaller(picker);
+			map.accept.Visible = true;
+			map.reject.Visible = true;
+		}
+
+		/// <summary>
 		/// Panel 1 stays owner-drawn once a map has loaded its tiles; while it shows no progress,
 		/// its text is drawn here.
 		/// </summary>

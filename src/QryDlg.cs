@@ -148,15 +148,9 @@ namespace PlaceClient
 
 		}
 
-		/// <summary>
-		/// Opens the map to pick the two corners: press on one, release on the other, then Ok.
-		/// </summary>
 		private void btnMap_Click(object sender, System.EventArgs e)
 		{
-			LocatorDlg map = caller.openMap();
-			map.setCaller(this);
-			map.accept.Visible = true;
-			map.reject.Visible = true;
+			caller.pickOnMap(this);
 		}
 	}
 }

@@ -14,6 +14,13 @@ public class NavigationTests
 		return Child.Markers(map).Find(m => m.Tag.ToString() == "0alice");
 	}
 
+	private static LocatorDlg OfflineMap()
+	{
+		PlaceDlg main = Child.Start();
+		Child.Click(main, "Offline");
+		return Child.OpenMap(main);
+	}
+
 	private static Scale TileScale(Form map)
 	{
 		return Child.Field<TileMeta>(map, "tm").Id.Scale;
@@ -24,9 +31,7 @@ public class NavigationTests
 	{
 		Child.Run(() =>
 		{
-			PlaceDlg main = Child.Start();
-			Child.Click(main, "Offline");
-			LocatorDlg map = Child.OpenMap(main);
+			LocatorDlg map = OfflineMap();
 			Assert.Equal(3, Child.Field<int>(map, "section"));
 			Assert.NotNull(Child.Field<Bitmap>(map, "bitmap4"));
 			Assert.False(Child.Button(map, "btnS").Enabled);
@@ -44,9 +49,7 @@ public class NavigationTests
 	{
 		Child.Run(() =>
 		{
-			PlaceDlg main = Child.Start();
-			Child.Click(main, "Offline");
-			LocatorDlg map = Child.OpenMap(main);
+			LocatorDlg map = OfflineMap();
 			int y = FirstMarker(map).Top;
 			Child.Press(map, "btnN");
 			Assert.Equal(1, Child.Field<int>(map, "section"));
@@ -112,9 +115,7 @@ public class NavigationTests
 	{
 		Child.Run(() =>
 		{
-			PlaceDlg main = Child.Start();
-			Child.Click(main, "Offline");
-			LocatorDlg map = Child.OpenMap(main);
+			LocatorDlg map = OfflineMap();
 			Bitmap shown = Child.Field<Bitmap>(map, "bitmap1");
 			Child.Press(map, "btnZout");
 			Assert.NotSame(shown, Child.Field<Bitmap>(map, "bitmap1"));
