@@ -220,9 +220,10 @@ namespace PlaceClient
 		/// </summary>
 		private void menuRefresh_Click(object sender, System.EventArgs e)
 		{
+			Location[] dots = new action().allLocations();
 			foreach (LocatorDlg map in locators)
 			{
-				map.dots = new action().allLocations();
+				map.dots = dots;
 				map.LocatorDlg_Reload();
 			}
 		}
