@@ -897,6 +897,7 @@ namespace PlaceClient
 		}
 		private void getJpegOnline()
 		{
+			UtmPt entryPt = utmpt;
 			try 
 			{
 				caller.PSB.UpdateValue(caller.pan,0);
@@ -945,9 +946,8 @@ namespace PlaceClient
 				caller.PSB.UpdateValue(caller.pan,75);
 				drawimage = true;
 
-				// utmpt is put back to the value saved on entry so that panning does not drift. It
-				// is only restored when every fetch succeeds, because an exception skips this
-				// line.
+				// utmpt is put back to the value saved on entry so that panning does not drift; a
+				// failed fetch puts it back in the catch below.
 				utmpt.X = x;	utmpt.Y = y;
 				curPt = ts.ConvertUtmPtToLonLatPt (utmpt);
 				tm = ts.GetTileMetaFromLonLatPt (curPt, theme, scale);
@@ -966,6 +966,7 @@ namespace PlaceClient
 				caller.PSB.UpdateValue(caller.pan,0);
 			}
 			catch (Exception x) {
+				utmpt = entryPt;
 				caller.PSB.Panels[1].Style = StatusBarPanelStyle.Text ;
 				caller.PSB.Panels[1].Text = x.ToString() + "getJpegOnline \n";
 			}
@@ -1182,8 +1183,8 @@ namespace PlaceClient
 								myBLDG.Visible = true;
 								myBLDG.Bounds = rect;
 								myBLDG.uc = uc;
-								// A handler is added on every paint pass while the building is
-								// visible, so building_Paint can end up attached more than once.
+								// Placed again on every paint pass: building_Paint stays attached once.
+								myBLDG.Paint -= new PaintEventHandler(myBLDG.building_Paint);
 								myBLDG.Paint += new PaintEventHandler(myBLDG.building_Paint);
 
 								if (!Controls.Contains ((Building)Bld[j]))
@@ -1521,7 +1522,7 @@ namespace PlaceClient
 						}
 						if (menuItem4.Checked)
 						{
-							graph.FillRectangle (new SolidBrush (Color.Cyan),
+							graph.FillRectangle (Brushes.Cyan,
 								points[itemp].X - 3,
 								points[itemp].Y - 3,
 								6,
@@ -1542,6 +1543,12 @@ namespace PlaceClient
 				catch (Exception x)
 				{
 					caller.PSB.Panels[1].Text = x.ToString() + " timer1_tick \n\n";
+				}
+				finally
+				{
+					bigArrow.Dispose();
+					p.Dispose();
+					graph.Dispose();
 				}
 			}
 
@@ -1619,17 +1626,17 @@ namespace PlaceClient
 		}
 
 		/// <summary>
-		/// This runs on a worker thread and moves the marker by each offset every 300 ms. It is
-		/// stopped by Abort in button1_Click and in Dispose.
+		/// This runs on a worker thread; every 300 ms it has the form's thread move the marker by
+		/// the next offset. It is stopped by Abort in button1_Click and in Dispose.
 		/// </summary>
 		private void movePoint()
 		{
 			for (int i =0 ; i < X.Count ; i++)
 			{
 				System.Threading.Thread.Sleep (300);
-				uc.Location = new Point (uc.Location.X + int.Parse((string)X[i]), uc.Location.Y + int.Parse((string)Y[i]));
+				this.Invoke(new MethodInvoker(delegate { uc.Location = new Point (uc.Location.X + int.Parse((string)X[i]), uc.Location.Y + int.Parse((string)Y[i])); }));
 			}
-			uc.Invalidate();
+			this.Invoke(new MethodInvoker(uc.Invalidate));
 		}
 
 		private void groupBox1_Enter(object sender, System.EventArgs e)

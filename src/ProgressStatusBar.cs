@@ -20,14 +20,15 @@ namespace PlaceClient
 				ProgressPanel pnl = (ProgressPanel)e.Panel;
 				if (pnl.Value > pnl.Minimum)
 				{
-					// Width scales by Value/Maximum, ignoring Minimum: Value 30, Maximum 120,
-					// Width 200 gives 50 pixels.
-					int PanelWidth = (int)(((double)pnl.Value/(double)pnl.Maximum)*(double)pnl.Width);
+					// Width scales by how far Value has gone from Minimum to Maximum.
+					int PanelWidth = (int)(((double)(pnl.Value - pnl.Minimum)/(double)(pnl.Maximum - pnl.Minimum))*(double)pnl.Width);
 					System.Drawing.Rectangle rect = e.Bounds;
 					System.Drawing.SolidBrush ProgressBrush = new System.Drawing.SolidBrush(pnl.ForeColor);
 					rect.Width = PanelWidth;
 
-					e.Graphics.FillRegion(ProgressBrush, new System.Drawing.Region(rect));
+					System.Drawing.Region ProgressRegion = new System.Drawing.Region(rect);
+					e.Graphics.FillRegion(ProgressBrush, ProgressRegion);
+					ProgressRegion.Dispose();
 					ProgressBrush.Dispose();
 				}
 				else
@@ -40,8 +41,7 @@ namespace PlaceClient
 		public void UpdateValue(ProgressPanel ProgressPanel, int NewValue)
 		{
 			ProgressPanel.Value = NewValue;
-			// Only the panel at index 1 becomes owner-drawn, whichever panel was passed in.
-			this.Panels[1].Style = StatusBarPanelStyle.OwnerDraw;
+			ProgressPanel.Style = StatusBarPanelStyle.OwnerDraw;
 			this.Refresh();
 		}
 	}

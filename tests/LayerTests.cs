@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Drawing;
+using System.Reflection;
 using System.Windows.Forms;
 using PlaceClient;
 using Xunit;
@@ -66,6 +68,7 @@ public class LayerTests
 			LocatorDlg map = Child.OpenMap(Child.Start());
 			Child.Click(map, "Buildings");
 			map.Refresh();
+			map.Refresh();
 			List<Building> buildings = new List<Building>();
 			foreach (Control c in map.Controls)
 				if (c is Building)
@@ -76,6 +79,9 @@ public class LayerTests
 			Assert.True(ee.Width > 2 && ee.Height > 2);
 			Assert.InRange(ee.Left, 32, 432);
 			Assert.Equal("Go there", ee.contextMenu1.MenuItems[0].Text);
+			// Each paint of the map placed the building again; its outline is drawn once a paint.
+			EventHandlerList events = (EventHandlerList)typeof(Component).GetProperty("Events", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(ee);
+			Assert.Single(events[typeof(Control).GetField("PaintEvent", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)].GetInvocationList());
 			Child.Click(map, "Default");
 			Assert.False(map.Controls.Contains(ee));
 		});
@@ -86,6 +92,8 @@ public class LayerTests
 	{
 		Child.Run(() =>
 		{
+			// The marker is moved on the form's thread: a move from the worker thread ends the program.
+			Control.CheckForIllegalCrossThreadCalls = true;
 			LocatorDlg map = Child.OpenMap(Child.Start());
 			Untick(map, "alice", "bob");
 			Point start = Child.Markers(map)[0].Location;

@@ -23,6 +23,12 @@ public class MapTests
 			Assert.True(main.Controls.Contains(main.PSB));
 			Assert.Equal(2, main.PSB.Panels.Count);
 			Assert.Same(main.pan, main.PSB.Panels[1]);
+			// UpdateValue draws the panel it is given, wherever that panel stands.
+			ProgressStatusBar bar = new ProgressStatusBar();
+			ProgressPanel only = new ProgressPanel();
+			bar.Panels.Add(only);
+			bar.UpdateValue(only, 50);
+			Assert.Equal(StatusBarPanelStyle.OwnerDraw, only.Style);
 		});
 	}
 
