@@ -26,9 +26,7 @@ namespace PlaceClient
 					System.Drawing.SolidBrush ProgressBrush = new System.Drawing.SolidBrush(pnl.ForeColor);
 					rect.Width = PanelWidth;
 
-					System.Drawing.Region ProgressRegion = new System.Drawing.Region(rect);
-					e.Graphics.FillRegion(ProgressBrush, ProgressRegion);
-					ProgressRegion.Dispose();
+					e.Graphics.FillRectangle(ProgressBrush, rect);
 					ProgressBrush.Dispose();
 				}
 				else
