@@ -7,7 +7,7 @@ using System.Windows.Forms;
 using PlaceClient;
 using Xunit;
 
-/// <summary>The Layers menu and Animate motion (J8, J9, J10, J11).</summary>
+/// <summary>The Layers menu and Animate motion.</summary>
 public class LayerTests
 {
 	private static void Untick(Form map, params string[] users)

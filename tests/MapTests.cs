@@ -9,7 +9,7 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-/// <summary>Start, My Position online and the users list (J1, J2, J7).</summary>
+/// <summary>Start, My Position online and the users list.</summary>
 public class MapTests
 {
 	[Fact]

@@ -6,7 +6,7 @@ using PlaceClient;
 using PlaceClient.net.microsoft.terraserver;
 using Xunit;
 
-/// <summary>Offline map, pan, zoom, Topo and Refresh (J3, J4, J5, J6, J14).</summary>
+/// <summary>Offline map, pan, zoom, Topo and Refresh.</summary>
 public class NavigationTests
 {
 	private static UserControl FirstMarker(Form map)

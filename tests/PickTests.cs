@@ -3,7 +3,7 @@ using System.Windows.Forms;
 using PlaceClient;
 using Xunit;
 
-/// <summary>Picking an area on the map for a query or a building (J12, J13).</summary>
+/// <summary>Picking an area on the map for a query or a building.</summary>
 public class PickTests
 {
 	private static T OpenDialog<T>(PlaceDlg main, string menu) where T : Form
