@@ -979,10 +979,10 @@ namespace PlaceClient
 				try
 				{
 					Graphics g = e.Graphics;
-					g.DrawImage (bitmap1, 32, 40);
-					g.DrawImage (bitmap2, 232, 40);
-					g.DrawImage (bitmap3, 32, 240);
-					g.DrawImage (bitmap4, 232, 240);
+					g.DrawImage (bitmap1, x0, y0);
+					g.DrawImage (bitmap2, xm, y0);
+					g.DrawImage (bitmap3, x0, ym);
+					g.DrawImage (bitmap4, xm, ym);
 					if (Globalgraph == null)
 					{
 						Globalgraph = g;
