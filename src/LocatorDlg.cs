@@ -901,10 +901,8 @@ namespace PlaceClient
 			try 
 			{
 				caller.PSB.UpdateValue(caller.pan,0);
-				double x,y;
 				Scale scale;
 				Theme theme;
-				x = utmpt.X;	y=utmpt.Y;
 				scale=(Scale)zoomlevel;
 				theme=(Theme)mode;
 			
@@ -948,7 +946,7 @@ namespace PlaceClient
 
 				// utmpt is put back to the value saved on entry so that panning does not drift; a
 				// failed fetch puts it back in the catch below.
-				utmpt.X = x;	utmpt.Y = y;
+				utmpt = entryPt;
 				curPt = ts.ConvertUtmPtToLonLatPt (utmpt);
 				tm = ts.GetTileMetaFromLonLatPt (curPt, theme, scale);
 
@@ -1187,9 +1185,9 @@ namespace PlaceClient
 								myBLDG.Paint -= new PaintEventHandler(myBLDG.building_Paint);
 								myBLDG.Paint += new PaintEventHandler(myBLDG.building_Paint);
 
-								if (!Controls.Contains ((Building)Bld[j]))
+								if (!Controls.Contains (myBLDG))
 								{
-									Controls.Add((Building)Bld[j]);
+									Controls.Add(myBLDG);
 								}
 							}
 						}

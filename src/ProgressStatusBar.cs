@@ -21,7 +21,7 @@ namespace PlaceClient
 				if (pnl.Value > pnl.Minimum)
 				{
 					// Width scales by how far Value has gone from Minimum to Maximum.
-					int PanelWidth = (int)(((double)(pnl.Value - pnl.Minimum)/(double)(pnl.Maximum - pnl.Minimum))*(double)pnl.Width);
+					int PanelWidth = (int)((double)(pnl.Value - pnl.Minimum)/(pnl.Maximum - pnl.Minimum)*pnl.Width);
 					System.Drawing.Rectangle rect = e.Bounds;
 					System.Drawing.SolidBrush ProgressBrush = new System.Drawing.SolidBrush(pnl.ForeColor);
 					rect.Width = PanelWidth;
