@@ -64,7 +64,7 @@ namespace PlaceClient
 		private System.Windows.Forms.MenuItem menuItem6;
 		private System.Windows.Forms.MenuItem menuItem7;
 		private System.Threading.Thread mv;
-		private ArrayList flagObject;
+		private ArrayList hiddenUsers;
 		private int LayerCheckCount;
 		private System.Windows.Forms.GroupBox groupBox1;
 		private int numChecked;
@@ -118,7 +118,7 @@ namespace PlaceClient
 			ucArray = new ArrayList();
 			Bld = new ArrayList();
 			chkBxs = new ArrayList();
-			flagObject = new ArrayList();
+			hiddenUsers = new ArrayList();
 			x0 = 32;
 			y0 = 40;
 			xm = 232;
@@ -1025,8 +1025,8 @@ namespace PlaceClient
 						}
 						else
 						{
-							if (flagObject !=null && dots[index] != null && dots[index].name != null && 
-								!flagObject.Contains(dots[index].name.Trim().Remove(0,1)))
+							if (hiddenUsers !=null && dots[index] != null && dots[index].name != null && 
+								!hiddenUsers.Contains(dots[index].name.Trim().Remove(0,1)))
 							{
 								UserControl uc = new UserControl();
 								uc.Location = new System.Drawing.Point (points[index].X -2, points[index].Y-2);
@@ -1290,23 +1290,23 @@ namespace PlaceClient
 		}
 		private void changeUC(object sender, EventArgs e)
 		{
-			CheckBox over = (CheckBox)(sender);
-			if (!over.Checked)
+			CheckBox box = (CheckBox)(sender);
+			if (!box.Checked)
 			{
-				int control = 1;
+				int firstMarker = 1;
 				numChecked --;
 				// Every marker for the unchecked user is removed. The name is only added to
-				// flagObject once, which stops paintPoints from recreating those markers.
+				// hiddenUsers once, which stops paintPoints from recreating those markers.
 				for (int i = 0 ; i < ucArray.Count ; i++)
 				{
 					UserControl uc = (UserControl)ucArray[i];
 					string name = uc.Tag.ToString().Trim().Remove(0,1);
-					if (name.Trim() == over.Text.Trim())
+					if (name.Trim() == box.Text.Trim())
 					{
-						if (control == 1)
+						if (firstMarker == 1)
 						{
-							flagObject.Add (name);
-							control = 0;
+							hiddenUsers.Add (name);
+							firstMarker = 0;
 							timer2.Enabled = false;
 							putDefault();
 						}
@@ -1324,7 +1324,7 @@ namespace PlaceClient
 			}
 			else
 			{
-				int f = flagObject.Count;
+				int f = hiddenUsers.Count;
 				numChecked ++;
 				if (numChecked > 1)
 				{
@@ -1342,11 +1342,11 @@ namespace PlaceClient
 				}
 				for (int i = 0 ; i < f ; i++)
 				{
-					if (flagObject[i] != null)
+					if (hiddenUsers[i] != null)
 					{
-						if(flagObject[i].ToString() == over.Text.Trim())
+						if(hiddenUsers[i].ToString() == box.Text.Trim())
 						{
-							flagObject.RemoveAt(i);
+							hiddenUsers.RemoveAt(i);
 							break;
 						}
 					}
