@@ -22,7 +22,7 @@ namespace PlaceClient
 		private System.Windows.Forms.Button btnS;
 		private int posx, posy;
         public PlaceDlg caller;
-        private QryDlg caller1;
+        private QryDlg qryCaller;
 		private static LonLatPt curPt;
 		private static LonLatPt myPt;
 		private static UtmPt utmpt;
@@ -70,7 +70,7 @@ namespace PlaceClient
 		private int numChecked;
 		public System.Windows.Forms.Button accept;
 		public System.Windows.Forms.Button reject;
-		private SelectBuildings caller2;
+		private SelectBuildings selectCaller;
         public static int zoomlevel = 10;
 		private static int mode = 0;
 		private struct DOUBLECONSTS
@@ -128,13 +128,13 @@ namespace PlaceClient
 		{
 			if(p is QryDlg)
 			{
-				caller1 = (QryDlg)p;
-				caller2 = null;
+				qryCaller = (QryDlg)p;
+				selectCaller = null;
 			}
 			else if(p is SelectBuildings)
 			{
-				caller2 = (SelectBuildings)p;
-				caller1 = null;
+				selectCaller = (SelectBuildings)p;
+				qryCaller = null;
 			}
 			return;
 		}
@@ -1770,16 +1770,16 @@ namespace PlaceClient
 		private void reject_Click(object sender, System.EventArgs e)
 		{
 			Close();
-			if (caller2 == null && caller1 != null)
+			if (selectCaller == null && qryCaller != null)
 			{
-				caller1.LonBox.Text = "";
-				caller1.LonDirBox.Text = "";
-				caller1.LatBox.Text = "";
-				caller1.LatDirBox.Text = "";
-				caller1.LonBox1.Text = "";
-				caller1.LonDirBox1.Text = "";
-				caller1.LatBox1.Text = "";
-				caller1.LatDirBox1.Text = "";
+				qryCaller.LonBox.Text = "";
+				qryCaller.LonDirBox.Text = "";
+				qryCaller.LatBox.Text = "";
+				qryCaller.LatDirBox.Text = "";
+				qryCaller.LonBox1.Text = "";
+				qryCaller.LonDirBox1.Text = "";
+				qryCaller.LatBox1.Text = "";
+				qryCaller.LatDirBox1.Text = "";
 			}
 		}
 
@@ -1797,16 +1797,16 @@ namespace PlaceClient
 			double lat1;
 			lon1 = getlon (xend);
 			lat1 = getlat (yend);
-			if (caller2 != null)
+			if (selectCaller != null)
 			{
-				caller2.slat = lat;
-				caller2.slon = lon;
-				caller2.elat = lat1;
-				caller2.elon = lon1;
-				caller2.elatd = 'N';
-				caller2.slatd = 'N';
-				caller2.elond = 'W';
-				caller2.slond = 'W';
+				selectCaller.slat = lat;
+				selectCaller.slon = lon;
+				selectCaller.elat = lat1;
+				selectCaller.elon = lon1;
+				selectCaller.elatd = 'N';
+				selectCaller.slatd = 'N';
+				selectCaller.elond = 'W';
+				selectCaller.slond = 'W';
 				caller.PSB.Panels[1].Text = " Your Coordintes are : " + lat + " N  " + lon + " W\n" +
 					lat1+" N  "  + lon1 + " W\n\n";
 				caller.Cursor = Cursors.Arrow;
@@ -1814,14 +1814,14 @@ namespace PlaceClient
 			}
 			else
 			{
-				caller1.LonBox.Text = lon.ToString();
-				caller1.LonDirBox.Text = "W";
-				caller1.LatBox.Text = lat.ToString();
-				caller1.LatDirBox.Text = "N";
-				caller1.LonBox1.Text = lon1.ToString();
-				caller1.LonDirBox1.Text = "W";
-				caller1.LatBox1.Text = lat1.ToString();
-				caller1.LatDirBox1.Text = "N";
+				qryCaller.LonBox.Text = lon.ToString();
+				qryCaller.LonDirBox.Text = "W";
+				qryCaller.LatBox.Text = lat.ToString();
+				qryCaller.LatDirBox.Text = "N";
+				qryCaller.LonBox1.Text = lon1.ToString();
+				qryCaller.LonDirBox1.Text = "W";
+				qryCaller.LatBox1.Text = lat1.ToString();
+				qryCaller.LatDirBox1.Text = "N";
 				MessageBox.Show (" Your Coordintes are : " + lat + " N  " + lon + " W\n" +
 					lat1 + " N  "  + lon1 + " W" );
 				caller.Cursor = Cursors.Arrow;
