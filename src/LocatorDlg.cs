@@ -79,12 +79,12 @@ namespace PlaceClient
 			public double NWLat;
 			public double NELon;
 			public double SWLat;
-			public DOUBLECONSTS(double a , double b, double c, double d)
+			public DOUBLECONSTS(double nwLon , double nwLat, double neLon, double swLat)
 			{
-				NWLon = a;
-				NWLat = b;
-				NELon = c;
-				SWLat = d;
+				NWLon = nwLon;
+				NWLat = nwLat;
+				NELon = neLon;
+				SWLat = swLat;
 			}
 		}
 
@@ -100,12 +100,12 @@ namespace PlaceClient
         public System.Windows.Forms.Cursor secondaryCursor;
 		private string path;
         public int currentPosition;
-		private Color[] bArray;
+		private Color[] userColors;
 		private int section;
 		private Column cols;
 		private ArrayList Rows;
 		private DOUBLECONSTS[] dc;
-		private int flag;
+		private int blinkHidden;
 		public LocatorDlg(PlaceDlg p)
 		{
 			InitializeComponent();
@@ -114,7 +114,7 @@ namespace PlaceClient
 			caller = p;
 			path = System.Windows.Forms.Application.ExecutablePath;
 			ts = new TerraService();
-			bArray = new Color[10];
+			userColors = new Color[10];
 			ucArray = new ArrayList();
 			Bld = new ArrayList();
 			chkBxs = new ArrayList();
@@ -443,40 +443,40 @@ namespace PlaceClient
 					int i = int.Parse (dots[0].name[0].ToString());
 					setCoords (dots[i].latitude, dots[i].NSDir[0], dots[i].longitude, dots[i].EWDir[0]);
 				}
-				bArray[0] = Color.Blue;
-				bArray[1] = Color.DarkGoldenrod;
-				bArray[2] = Color.Firebrick;
-				bArray[3] = Color.Green;
-				bArray[4] = Color.Magenta;
-				bArray[5] = Color.Orange;
-				bArray[6] = Color.Red;
-				bArray[7] = Color.BlueViolet;
-				bArray[8] = Color.Yellow;
-				bArray[9] = Color.AliceBlue; 
+				userColors[0] = Color.Blue;
+				userColors[1] = Color.DarkGoldenrod;
+				userColors[2] = Color.Firebrick;
+				userColors[3] = Color.Green;
+				userColors[4] = Color.Magenta;
+				userColors[5] = Color.Orange;
+				userColors[6] = Color.Red;
+				userColors[7] = Color.BlueViolet;
+				userColors[8] = Color.Yellow;
+				userColors[9] = Color.AliceBlue; 
 				if (caller.mode ==PlaceDlg.MODE.ONLINE)
 				{
 					this.getJpegOnline();
 				}
 				else
 				{
-					string INDY = Path.Combine(Path.Combine(path, "images"), "Scale4m-16-Photo-");
+					string tilePrefix = Path.Combine(Path.Combine(path, "images"), "Scale4m-16-Photo-");
 					Rows = new ArrayList(3);
 					cols.col = new ArrayList(3);
-					cols.col.Add(INDY+"632-5595.bmp");
-					cols.col.Add(INDY+"633-5595.bmp");
-					cols.col.Add(INDY+"634-5595.bmp");
+					cols.col.Add(tilePrefix+"632-5595.bmp");
+					cols.col.Add(tilePrefix+"633-5595.bmp");
+					cols.col.Add(tilePrefix+"634-5595.bmp");
 					Rows.Add(cols);
 					Column cols1;
 					cols1.col = new ArrayList(3); 
-					cols1.col.Add(INDY+"632-5594.bmp");
-					cols1.col.Add(INDY+"633-5594.bmp");
-					cols1.col.Add(INDY+"634-5594.bmp");
+					cols1.col.Add(tilePrefix+"632-5594.bmp");
+					cols1.col.Add(tilePrefix+"633-5594.bmp");
+					cols1.col.Add(tilePrefix+"634-5594.bmp");
 					Rows.Add(cols1);
 					Column cols2;
 					cols2.col = new ArrayList(3);
-					cols2.col.Add(INDY+"632-5593.bmp");
-					cols2.col.Add(INDY+"633-5593.bmp");
-					cols2.col.Add(INDY+"634-5593.bmp");
+					cols2.col.Add(tilePrefix+"632-5593.bmp");
+					cols2.col.Add(tilePrefix+"633-5593.bmp");
+					cols2.col.Add(tilePrefix+"634-5593.bmp");
 					Rows.Add(cols2);
 					section = 3;
 					btnS.Enabled = false;
@@ -890,9 +890,9 @@ namespace PlaceClient
 					ucArray.Clear();
 				}
 			}
-			catch (Exception xyz)
+			catch (Exception x)
 			{
-				caller.PSB.Panels[1].Text = xyz.Source+ "\n" + xyz.Message+"\n" + xyz.TargetSite+"\n"+xyz.InnerException+"\n\n" ;
+				caller.PSB.Panels[1].Text = x.Source+ "\n" + x.Message+"\n" + x.TargetSite+"\n"+x.InnerException+"\n\n" ;
 			}
 		}
 		private void getJpegOnline()
@@ -1011,9 +1011,9 @@ namespace PlaceClient
 				for (index = 0; index < points.Length; index++)
 				{
 					// The colour changes every 10 entries and the sequence wraps after 10 colours.
-					// For example, index 25 gives bArray[2] and index 105 gives bArray[0]. This
-					// assumes each user owns a block of 10 consecutive entries in dots.
-					Pen p =new Pen(bArray[index/10 %10], 1);
+					// For example, index 25 gives userColors[2] and index 105 gives userColors[0].
+					// This assumes each user owns a block of 10 consecutive entries in dots.
+					Pen p =new Pen(userColors[index/10 %10], 1);
 					AdjustableArrowCap bigArrow = new AdjustableArrowCap(3, 3);
 					p.CustomEndCap = bigArrow;
 					if (!points[index].IsEmpty)
@@ -1031,8 +1031,8 @@ namespace PlaceClient
 								UserControl uc = new UserControl();
 								uc.Location = new System.Drawing.Point (points[index].X -2, points[index].Y-2);
 								uc.Size = new System.Drawing.Size(4,4);
-								uc.ForeColor = bArray[index/10 %10];
-								uc.BackColor = bArray[index/10 %10];
+								uc.ForeColor = userColors[index/10 %10];
+								uc.BackColor = userColors[index/10 %10];
 								uc.Tag = dots[index].name;
 								uc.MouseEnter += new EventHandler(showHand);
 								uc.MouseLeave += new EventHandler(noHand);
@@ -1087,8 +1087,8 @@ namespace PlaceClient
 							UserControl uc = new UserControl();
 							uc.Location = new Point (494, 127 + (int)(index*2.5));
 							uc.Size = new Size (9,9);
-							uc.ForeColor = bArray[i/10 %10];
-							uc.BackColor = bArray[i/10 %10];
+							uc.ForeColor = userColors[i/10 %10];
+							uc.BackColor = userColors[i/10 %10];
 							this.Controls.Add(uc);
 							uc.BringToFront();
 							l.Location = new Point (510, 125 + (int)(index*2.5));
@@ -1430,7 +1430,7 @@ namespace PlaceClient
 			int i = 0 ;
 			if (numChecked == 1)
 			{
-				int control = 0;
+				int found = 0;
 				for (i=0 ; i < dots.Length ; i++)
 				{
 					if (dots[i]!= null && dots[i].name != null)
@@ -1442,24 +1442,24 @@ namespace PlaceClient
 							// entry just before a null or a name that starts with '0'.
 							if (((UserControl) ucArray[0]).Tag.ToString().Substring(1).Equals (dots[i].name.Substring(1)))
 							{
-								control = 1;
+								found = 1;
 								break;
 							}
 						}
 					}
 				}
-				if (control == 0 || dots[i] == null || dots[i].name == null)
+				if (found == 0 || dots[i] == null || dots[i].name == null)
 					return;
-				// flag alternates on each tick: one tick removes the red marker and the next draws
-				// it again, so the final location blinks once a second.
-				if (flag == 0)
+				// blinkHidden alternates on each tick: one tick removes the red marker and the next
+				// draws it again, so the final location blinks once a second.
+				if (blinkHidden == 0)
 				{
 					if (uc != null)
 					{
 						Controls.Remove (uc);
 						this.Refresh();
 					}
-					flag =1; 
+					blinkHidden =1; 
 					return;
 				}
 				if (uc != null)
@@ -1471,7 +1471,7 @@ namespace PlaceClient
 				uc.BackColor = System.Drawing.Color.Red;
 				Controls.Add(uc);
 				uc.BringToFront();
-				flag = 0;
+				blinkHidden = 0;
 			}
 		}
 
@@ -1845,16 +1845,16 @@ namespace PlaceClient
 		/// </summary>
 		private void putDefault()
 		{
-			int control = 0;
+			int anyChecked = 0;
 			for (int j = 0 ; j < menuItem2.MenuItems.Count ; j++)
 			{
 				if (menuItem2.MenuItems[j].Checked)
 				{
-					control = 1;
+					anyChecked = 1;
 					break;
 				}
 			}
-			if (control == 0)
+			if (anyChecked == 0)
 			{
 				menuItem7.Checked = true;
 			}
